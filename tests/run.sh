@@ -1,7 +1,7 @@
 #!/bin/bash
 # Builds the stub and tests its jobs under Xvfb, with stubs/main-program in place of the main program.
 cd "$(dirname "$0")/.." || exit 1
-dotnet build -nologo -v q >/dev/null || { dotnet build -nologo; exit 1; }
+dotnet build -nologo -v q || exit 1
 tmp=$(mktemp -d)
 Xvfb -displayfd 5 -screen 0 1024x768x24 5>"$tmp/display" >/dev/null 2>&1 &
 xvfb=$!
